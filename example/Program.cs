@@ -58,9 +58,9 @@ foreach (byte slot in new byte[] { 0, 1, 3, 5, 8 })
     string inventory = slot < 4 ? $", ActiveInventories {scene.CardManager.ActiveInventories[slot]}" : "";
     Console.WriteLine($"  slot {slot} at x {scene.TooltipSlots[slot].position.x}{inventory}: \"{scene.TooltipText.text}\", " +
                       $"panel at x {scene.TooltipPanel.position.x}, shown: {scene.TooltipPanel.gameObject.activeSelf}");
+    ui.Tooltip(slot, false);
+    Console.WriteLine($"  Tooltip({slot}, false): panel shown: {scene.TooltipPanel.gameObject.activeSelf}");
 }
-ui.Tooltip(8, false);
-Console.WriteLine($"  Tooltip(8, false): panel shown: {scene.TooltipPanel.gameObject.activeSelf}");
 
 foreach (bool isShow in new[] { false, true })
 {

@@ -34,6 +34,8 @@ public class UIManager : MonoBehaviour
     /// </summary>
     private CardTextData[] _tooltipCardTexts = new CardTextData[9];
     private int _barsCurrentState;
+    // The minigame anchors' entry that the buttons last moved to; closing the menu returns them there.
+    private int _minigamesCurrentState;
     private bool _isBarAnimationRunning;
     private bool _isMenuAnimationRunning;
     private bool _isMenuOpen;
@@ -113,6 +115,7 @@ public class UIManager : MonoBehaviour
     private void OnEnable()
     {
         _playerInputActions.Enable();
+        _playerInputActions.Player.MenuButtonESC.performed -= OnESCPerformed; // Awake subscribed it already: keep one
         _playerInputActions.Player.MenuButtonESC.performed += OnESCPerformed; // Subscribe to the performed event
     }
 
@@ -153,6 +156,7 @@ public class UIManager : MonoBehaviour
     
     public void ShowMinigamesButton(bool isShow)
     {
+        _minigamesCurrentState = isShow ? 0 : 1;
         if (isShow)
         {
             // Showing takes 1.5 s and hiding takes 1 s.
@@ -182,6 +186,7 @@ public class UIManager : MonoBehaviour
         _isBarAnimationRunning = true;
         // _barsCurrentState alternates between 0 and 1, and it indexes every anchor array below.
         _barsCurrentState = 1 - _barsCurrentState;
+        _minigamesCurrentState = _barsCurrentState;
 
         StartCoroutine(AnimateAnchorsHorizontal(_leftBar,       _leftBarAnchors[_barsCurrentState],  0.5f));
         StartCoroutine(AnimateAnchorsHorizontal(_rightBar,      _rightBarAnchors[_barsCurrentState], 0.5f));
@@ -229,8 +234,8 @@ public class UIManager : MonoBehaviour
             StartCoroutine(AnimateAnchorsHorizontal(_menu, new Vector2(_leftBarAnchors[_barsCurrentState].x * 3f - 1f, _leftBarAnchors[_barsCurrentState].x),
                 0.8f));
             StartCoroutine(MenuButtonAnimation(Vector3.zero, 0.7f, 0.1f));
-            StartCoroutine(AnimateAnchorsHorizontal(Jousting.instance.GetJoustingButtonRectTransform(), _leftMinigameAnchors[0], 1f));
-            StartCoroutine(AnimateAnchorsHorizontal(BlackjackManager.instance.GetBlackJackButtonRectTransform(), _rightMinigameAnchors[0], 1f));
+            StartCoroutine(AnimateAnchorsHorizontal(Jousting.instance.GetJoustingButtonRectTransform(), _leftMinigameAnchors[_minigamesCurrentState], 1f));
+            StartCoroutine(AnimateAnchorsHorizontal(BlackjackManager.instance.GetBlackJackButtonRectTransform(), _rightMinigameAnchors[_minigamesCurrentState], 1f));
             _isMenuOpen = false;
             if (_wasCardControllerActive)
             {
@@ -380,7 +385,6 @@ public class UIManager : MonoBehaviour
         switch (isShow)
         {
             case true:
-                _tooltipText.transform.parent.gameObject.SetActive(true);
                 // Slots 0–3 place the tooltip to the right of their anchor, and every other slot
                 // places it to the left.
                 if (targetIndex < 4)
@@ -389,8 +393,7 @@ public class UIManager : MonoBehaviour
                     {
                         // When we open inventory
                         case false when _tooltipCardTexts[0] == null:
-                            // The panel is already active at this point, so it shows whatever text
-                            // it last held.
+                            // The panel is activated only below, once it has the slot's text.
                             return;
                         case false:
                             _tooltipText.text = _tooltipCardTexts[0].question;
@@ -426,6 +429,7 @@ public class UIManager : MonoBehaviour
                         }
                     }
 
+                    _tooltipText.transform.parent.gameObject.SetActive(true);
                     // The mesh and layout are rebuilt first so that the width read below reflects
                     // the new text and not the previous one.
                     _tooltipText.ForceMeshUpdate();
@@ -453,6 +457,7 @@ public class UIManager : MonoBehaviour
                             break;
                     }
                     
+                    _tooltipText.transform.parent.gameObject.SetActive(true);
                     _tooltipText.ForceMeshUpdate();
                     LayoutRebuilder.ForceRebuildLayoutImmediate(_tooltipText.rectTransform.parent.GetComponent<RectTransform>());
                     _tooltipText.rectTransform.parent.transform.position =

@@ -68,6 +68,27 @@ public class UIManagerTests
         AssertAnchorsX(0.8f, 0.9f, scene.RightMinigame);
         Assert.Equal(0f, scene.MenuButton.anchoredPosition.x);
         Assert.True(scene.CardController.enabled);
+
+        // Closing keeps minigame buttons hidden by the bars or by ShowMinigamesButton.
+        foreach (bool byBars in new[] { true, false })
+        {
+            scene = Load(2000, 1000);
+            if (byBars)
+            {
+                scene.UIManager.StartBarsAnimation();
+            }
+            else
+            {
+                scene.UIManager.ShowMinigamesButton(false);
+            }
+            Engine.RunFrames(1.1f);
+            scene.UIManager.StartMenuAnimation();
+            Engine.RunFrames(1.1f);
+            scene.UIManager.StartMenuAnimation();
+            Engine.RunFrames(1.1f);
+            AssertAnchorsX(-0.1f, 0f, scene.LeftMinigame);
+            AssertAnchorsX(1f, 1.1f, scene.RightMinigame);
+        }
     }
 
     [Fact]
