@@ -149,9 +149,9 @@ public class UIManager : MonoBehaviour
         FitCardStateBars();
     }
     
-    public void SetCardTextName(CardTextData[] cTD)
+    public void SetCardTextName(CardTextData[] cardTexts)
     {
-        _tooltipCardTexts = cTD;
+        _tooltipCardTexts = cardTexts;
     }
     
     public void ShowMinigamesButton(bool isShow)
