@@ -172,7 +172,7 @@ public class UIManager : MonoBehaviour
     
     public void StartBarsAnimation()
     {
-        // This check blocks bar toggling for the reasons given above.
+        // This check blocks bar toggling for the reasons given in StartMenuAnimation.
         if (_isBarAnimationRunning || _isMenuOpen || _isMenuAnimationRunning)
         {
             return;
