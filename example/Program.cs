@@ -1,4 +1,4 @@
-// Plays Unity's part: builds the scene, then plays each job of UIManager as a player would.
+// Plays Unity's part: builds the scene, then uses each part of UIManager as a player would.
 // Arguments: the screen's width and height (default a narrow portrait 1080 1920).
 using System;
 using System.Reflection;
@@ -124,7 +124,7 @@ public class Scene
         scene.RightMinigame = Ui("BlackjackButton", root, 0.8f, 0.9f, 0.45f, 0.55f);
         scene.MenuButton = Ui("MenuButton", root, 0.5f, 0.5f, 0.95f, 0.95f);
         scene.MenuButton.sizeDelta = new Vector2(80f, 80f);
-        for (int slot = 0; slot < 9; slot++)
+        for (int slot = 0; slot < scene.TooltipSlots.Length; slot++)
         {
             scene.TooltipSlots[slot] = Ui($"TooltipSlot{slot}", root, 0.5f, 0.5f, 0.5f, 0.5f);
             scene.TooltipSlots[slot].sizeDelta = new Vector2(60f, 60f);
