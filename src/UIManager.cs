@@ -115,7 +115,6 @@ public class UIManager : MonoBehaviour
     private void OnEnable()
     {
         _playerInputActions.Enable();
-        _playerInputActions.Player.MenuButtonESC.performed -= OnESCPerformed; // Awake subscribed it already: keep one
         _playerInputActions.Player.MenuButtonESC.performed += OnESCPerformed; // Subscribe to the performed event
     }
 
@@ -138,7 +137,6 @@ public class UIManager : MonoBehaviour
             instance = this;
         }
         _playerInputActions = new PlayerInputActions();
-        _playerInputActions.Player.MenuButtonESC.performed += OnESCPerformed; // Subscribe to the performed event
         Debug.Log("esc Initialized");
     }
 
